@@ -65,7 +65,7 @@ namespace MideDex.FavoriteDocuments
             toolControl.OpenFavorite += OnFavorite;
             toolControl.OpenAll += OnOpenAll;
             solutionEventsSink = new SolutionEventsSink();
-            vsSolution = package.GetService(typeof(SVsSolution)) as IVsSolution;
+            vsSolution = ((IServiceProvider)package).GetService(typeof(SVsSolution)) as IVsSolution;
             // Subscribing to the sink's events after advising is enough because no solution event
             // is handled until this constructor returns.
             vsSolution.AdviseSolutionEvents(solutionEventsSink, out sinkCookie);
