@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 
 namespace MideDex.FavoriteDocuments
@@ -33,7 +34,15 @@ namespace MideDex.FavoriteDocuments
                 return null;
             }
             name.Version = vsVersion;
-            return Assembly.Load(name);
+            try
+            {
+                return Assembly.Load(name);
+            }
+            catch (IOException)
+            {
+                // Not at the running version either: the original load fails as it would have.
+                return null;
+            }
         }
 
         private static bool IsVisualStudioAssembly(string name)

@@ -1,3 +1,4 @@
+using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using EnvDTE80;
@@ -13,14 +14,23 @@ namespace FavoriteDocumentsSCE
     {
         private const string VersionControlExt = "Microsoft.VisualStudio.TeamFoundation.VersionControl.VersionControlExt";
 
+        private const string NotAvailable = "Source Control Explorer is not available.";
+
         private object versionControlExt;
 
         public Explorer(DTE2 dte)
         {
-            versionControlExt = dte.GetObject(VersionControlExt);
+            try
+            {
+                versionControlExt = dte.GetObject(VersionControlExt);
+            }
+            catch (Exception e)
+            {
+                throw new COMException(NotAvailable, e);
+            }
             if (versionControlExt == null)
             {
-                throw new COMException("Source Control Explorer is not available.");
+                throw new COMException(NotAvailable);
             }
         }
 
