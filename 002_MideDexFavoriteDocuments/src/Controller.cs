@@ -78,12 +78,13 @@ namespace MideDex.FavoriteDocuments
 
         /// <summary>
         /// Views are redrawn with the new settings before they are persisted, so a failed save
-        /// still leaves them applied for the session.
+        /// still leaves them applied for the session. After a failed load the model holds no
+        /// favorites, and the views stay empty.
         /// </summary>
         public void SetSettings(Settings newSettings)
         {
             settings = newSettings;
-            UpdateCombinedFavorites(model.GetAllFavorites().GetCombinedFavorites());
+            UpdateFavorites(model.GetAllFavorites());
             SaveSettings();
         }
 
