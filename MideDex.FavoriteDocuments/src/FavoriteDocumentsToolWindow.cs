@@ -17,7 +17,7 @@ namespace MideDex.FavoriteDocuments
             // uses.
             BitmapResourceID = 301;
             BitmapIndex = 0;
-            ToolBar = new CommandID(GuidList.guidFavoriteDocumentsCmdSet, 4099);
+            ToolBar = new CommandID(GuidList.guidFavoriteDocumentsCmdSet, PkgCmdIDList.idToolWindowToolbar);
             Content = FavoriteDocumentsPackage.GetToolControl();
         }
     }

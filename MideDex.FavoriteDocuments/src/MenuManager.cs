@@ -41,45 +41,45 @@ namespace MideDex.FavoriteDocuments {
             mcs.AddCommand(
                 CreateMenuCommand(
                     OnAddToFavorites,
-                    8192
+                    PkgCmdIDList.cmdidAddToFavorites
                 )
             );
             mcs.AddCommand(
                 CreateMenuCommand(
                     OnAddAllToFavorites,
-                    8194
+                    PkgCmdIDList.cmdidAddAllToFavorites
                 )
             );
             mcs.AddCommand(
                 CreateMenuCommand(
                     OnAddExternalDocument,
-                    8198
+                    PkgCmdIDList.cmdidAddExternalDocument
                 )
             );
             mcs.AddCommand(
                 CreateMenuCommand(
                     OnOrganizeFavorites,
-                    8193
+                    PkgCmdIDList.cmdidOrganizeFavorites
                 )
             );
             mcs.AddCommand(
                 CreateMenuCommand(
                     OnFavoriteDocumentsTool,
-                    8195
+                    PkgCmdIDList.cmdidFavoriteDocumentsTool
                 )
             );
             mcs.AddCommand(
                 CreateDynamicMenuCommand(
                     OnSolutionExplorerAddToFavorites,
                     OnSolutionExplorerAddToFavoritesQueryStatus,
-                    8196
+                    PkgCmdIDList.cmdidSolutionExplorerAddToFavorites
                 )
             );
             mcs.AddCommand(
                 CreateDynamicMenuCommand(
                     OnSolutionExplorerLinkAddToFavorites,
                     OnSolutionExplorerLinkAddToFavoritesQueryStatus,
-                    8197
+                    PkgCmdIDList.cmdidSolutionExplorerLinkAddToFavorites
                 )
             );
             // favorites is still null here, so this only leaves folderCommands empty.
@@ -103,28 +103,28 @@ namespace MideDex.FavoriteDocuments {
                 return;
             }
             // Top-level favorites take IDs 12000 to 12099.
-            AddFavoriteCommands(null, favorites.GetFavorites(), 12000, settings);
+            AddFavoriteCommands(null, favorites.GetFavorites(), PkgCmdIDList.cmdidRootFavoritesPlaceholder, settings);
             uint i = 0;
             // Only the first 40 top-level folders, and the first 40 child folders of each, get
             // entries. Any others do not appear in the menu.
             foreach (Folder f in favorites.GetFolders()) {
-                if (i >= 40) {
+                if (i >= PkgCmdIDList.maxNumberOfFolders) {
                     break;
                 }
                 uint j = 0;
                 foreach(var child in f.GetFolders()) {
-                    if (j >= 40) {
+                    if (j >= PkgCmdIDList.maxNumberOfSubFolders) {
                         break;
                     }
                     // Each child folder gets a 100-ID block. For i = 1 and j = 2 the block starts
                     // at 30000 + (1*40 + 2)*100 = 34200, and the highest, i = j = 39, starts at
                     // 189900.
-                    AddFavoriteCommands(child, child.GetFavorites(), 30000 + (i * 40 + j) * 100, settings);
+                    AddFavoriteCommands(child, child.GetFavorites(), PkgCmdIDList.cmdidSubFolderFavoritesPlaceholder + (i * PkgCmdIDList.maxNumberOfSubFolders + j) * PkgCmdIDList.maxNumberOfFavorites, settings);
                     j++;
                 }
                 // Top-level folder i gets the block after the top-level favorites: i = 0 starts at
                 // 12100 and i = 39 at 16000.
-                AddFavoriteCommands(f, f.GetFavorites(), 12000 + ((i + 1) * 100), settings);
+                AddFavoriteCommands(f, f.GetFavorites(), PkgCmdIDList.cmdidRootFavoritesPlaceholder + ((i + 1) * PkgCmdIDList.maxNumberOfFavorites), settings);
                 i++;
             }
         }
@@ -150,7 +150,7 @@ namespace MideDex.FavoriteDocuments {
                 i++;
             }
             foreach (Favorite f in favorites) {
-                if (i >= 100) {
+                if (i >= PkgCmdIDList.maxNumberOfFavorites) {
                     break;
                 }
                 // Each lambda captures its own copy, so the entry opens and labels the favorite it
@@ -369,25 +369,25 @@ namespace MideDex.FavoriteDocuments {
             if (favorites == null) {
                 return;
             }
-            for (uint i = 0; (i < 40) && (i < favorites.GetFolders().Count); ++i) {
+            for (uint i = 0; (i < PkgCmdIDList.maxNumberOfFolders) && (i < favorites.GetFolders().Count); ++i) {
                 Folder fvalueForLambda = favorites.GetFolders()[(int)i];
                 OleMenuCommand menuCommand =
                     CreateDynamicMenuCommand(
                         (object sender, EventArgs e) => { },
                         (object sender, EventArgs e) => OnFolderQueryStatus(sender, fvalueForLambda),
-                        4113 + 16 * i
+                        PkgCmdIDList.cmdidFolder1 + PkgCmdIDList.foldersIdIncrement * i
                     );
                 mcs.AddCommand(
                     menuCommand
                 );
                 folderCommands.Add(menuCommand);
-                for (uint j = 0; (j < 40) && (j < fvalueForLambda.GetFolders().Count); ++j) {
+                for (uint j = 0; (j < PkgCmdIDList.maxNumberOfSubFolders) && (j < fvalueForLambda.GetFolders().Count); ++j) {
                     Folder f = fvalueForLambda.GetFolders()[(int)j];
                     OleMenuCommand childMenuCommand =
                         CreateDynamicMenuCommand(
                             (object sender, EventArgs e) => { },
                             (object sender, EventArgs e) => OnFolderQueryStatus(sender, f),
-                            17000 + i * 40 + j
+                            PkgCmdIDList.cmdidSubFolder1 + i * PkgCmdIDList.maxNumberOfSubFolders + j
                         );
                     mcs.AddCommand(
                         childMenuCommand
