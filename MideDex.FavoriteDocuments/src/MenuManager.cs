@@ -153,13 +153,12 @@ namespace MideDex.FavoriteDocuments {
                 if (i >= PkgCmdIDList.maxNumberOfFavorites) {
                     break;
                 }
-                // Each lambda captures its own copy, so the entry opens and labels the favorite it
-                // was created for.
-                Favorite fvalueForLambda = f;
+                // Each lambda captures the favorite of its own iteration, so the entry opens and
+                // labels the favorite it was created for.
                 OleMenuCommand cmd =
                     CreateDynamicMenuCommand(
-                        (object sender, EventArgs e) => OnFavorite(fvalueForLambda),
-                        (object sender, EventArgs e) => OnFavoriteQueryStatus(sender, fvalueForLambda),
+                        (object sender, EventArgs e) => OnFavorite(f),
+                        (object sender, EventArgs e) => OnFavoriteQueryStatus(sender, f),
                         idOffset + i
                     );
                 mcs.AddCommand(cmd);
@@ -370,19 +369,19 @@ namespace MideDex.FavoriteDocuments {
                 return;
             }
             for (uint i = 0; (i < PkgCmdIDList.maxNumberOfFolders) && (i < favorites.GetFolders().Count); ++i) {
-                Folder fvalueForLambda = favorites.GetFolders()[(int)i];
+                Folder folder = favorites.GetFolders()[(int)i];
                 OleMenuCommand menuCommand =
                     CreateDynamicMenuCommand(
                         (object sender, EventArgs e) => { },
-                        (object sender, EventArgs e) => OnFolderQueryStatus(sender, fvalueForLambda),
+                        (object sender, EventArgs e) => OnFolderQueryStatus(sender, folder),
                         PkgCmdIDList.cmdidFolder1 + PkgCmdIDList.foldersIdIncrement * i
                     );
                 mcs.AddCommand(
                     menuCommand
                 );
                 folderCommands.Add(menuCommand);
-                for (uint j = 0; (j < PkgCmdIDList.maxNumberOfSubFolders) && (j < fvalueForLambda.GetFolders().Count); ++j) {
-                    Folder f = fvalueForLambda.GetFolders()[(int)j];
+                for (uint j = 0; (j < PkgCmdIDList.maxNumberOfSubFolders) && (j < folder.GetFolders().Count); ++j) {
+                    Folder f = folder.GetFolders()[(int)j];
                     OleMenuCommand childMenuCommand =
                         CreateDynamicMenuCommand(
                             (object sender, EventArgs e) => { },
