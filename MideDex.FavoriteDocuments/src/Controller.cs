@@ -263,8 +263,8 @@ namespace MideDex.FavoriteDocuments
 
         private void OnSourceControlExplorerAddToFavorites()
         {
-            string sceName = vs.GetSourceControlExplorerSelectedFolderPath();
-            if (sceName == null || sceName.Length == 0)
+            string folderPath = vs.GetSourceControlExplorerSelectedFolderPath();
+            if (folderPath == null || folderPath.Length == 0)
             {
                 MessageBox.Show("Please select a folder first.", "Add Source Control Explorer Folder to Favorites", MessageBoxButton.OK,
                     MessageBoxImage.Information);
@@ -273,9 +273,9 @@ namespace MideDex.FavoriteDocuments
             {
                 // Takes the last segment after '/' as the suggested name, e.g. "$/Proj/Src" gives
                 // "Src.sce"; a trailing '/' or no '/' keeps the whole path.
-                int index = sceName.LastIndexOf('/');
-                string s0 = (index >= 0 && index < sceName.Length - 1 ? sceName.Substring(index + 1) : sceName);
-                Favorite favorite = Favorite.CreateSourceControlExplorerFavorite(s0 + ".sce", sceName);
+                int index = folderPath.LastIndexOf('/');
+                string folderName = (index >= 0 && index < folderPath.Length - 1 ? folderPath.Substring(index + 1) : folderPath);
+                Favorite favorite = Favorite.CreateSourceControlExplorerFavorite(folderName + ".sce", folderPath);
                 AddToFavoritesDialog dialog = new AddToFavoritesDialog(favorite.name, model.GetCombinedFolderNames(),
                     lastSelectedFolder,
                     vs.IsSolutionReady(), vs.IsSolutionReady());

@@ -19,16 +19,16 @@ namespace MideDex.FavoriteDocuments
         /// Returns relative path between base directory and absolute file path.
         /// </summary>
         /// <param name="baseDirectory">Absolute path of the base directory.</param>
-        /// <param name="absoluePath">Absolute file path.</param>
-        /// <returns>Relative path between base directory and absolute file path or null if absoluePath is not within the baseDirectory.</returns>
-        public static string GetLocalPath(string baseDirectory, string absoluePath)
+        /// <param name="absolutePath">Absolute file path.</param>
+        /// <returns>Relative path between base directory and absolute file path or null if absolutePath is not within the baseDirectory.</returns>
+        public static string GetLocalPath(string baseDirectory, string absolutePath)
         {
-            if (baseDirectory.Length > MAX_PATH || absoluePath.Length > MAX_PATH)
+            if (baseDirectory.Length > MAX_PATH || absolutePath.Length > MAX_PATH)
             {
                 return null;
             }
             StringBuilder relativePath = new StringBuilder(MAX_PATH);
-            if (!NativeMethods.PathRelativePathTo(relativePath, baseDirectory, FileAttributes.Directory, absoluePath, FileAttributes.Normal))
+            if (!NativeMethods.PathRelativePathTo(relativePath, baseDirectory, FileAttributes.Directory, absolutePath, FileAttributes.Normal))
             {
                 return null;
             }

@@ -152,20 +152,20 @@ namespace MideDex.FavoriteDocuments {
                 TreeNode node = SelectedItem();
                 renameButton.IsEnabled = (node != null && !node.IsRoot());
                 deleteButton.IsEnabled = (node != null && !node.IsRoot());
-                bool e = false;
+                bool newFolderEnabled = false;
                 if (node != null) {
                     if (node.IsRoot()) {
-                        e = true;
+                        newFolderEnabled = true;
                     }
                     if (node.IsFolder()) {
                         if (node.parent.IsFolder() && node.parent.parent.IsRoot()) {
-                            e = false;
+                            newFolderEnabled = false;
                         } else {
-                            e = true;
+                            newFolderEnabled = true;
                         }
                     }
                 }
-                newFolderButton.IsEnabled = e;
+                newFolderButton.IsEnabled = newFolderEnabled;
             } catch (Exception ex) {
                 ExceptionHandler.UnhandledException(ex);
             }
