@@ -404,11 +404,7 @@ namespace MideDex.FavoriteDocuments {
 				if (selectedItems.Length != 1) {
 					return null;
 				}
-				var selectedItem = selectedItems[0] as UIHierarchyItem;
-				if (selectedItem == null) {
-					return null;
-				}
-				return selectedItem;
+				return selectedItems[0] as UIHierarchyItem;
 			}
 
 			bool FindFullSolutionExplorerChildItem(UIHierarchyItem parent, string[] names, out UIHierarchyItem result, out string failedNodeName) {
