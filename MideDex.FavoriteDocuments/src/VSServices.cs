@@ -345,7 +345,7 @@ namespace MideDex.FavoriteDocuments {
 			}
 
 			bool IsFavoriteDocumentsToolWindow(EnvDTE.Window w) {
-				return w != null && w.Type == vsWindowType.vsWindowTypeToolWindow && w.Caption == "Favorite Documents";
+				return w != null && w.Type == vsWindowType.vsWindowTypeToolWindow && w.Caption == FavoriteDocumentsToolWindow.windowCaption;
 			}
 
 			void UpdateDTE() {
